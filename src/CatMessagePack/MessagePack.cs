@@ -64,11 +64,10 @@ namespace CatMessagePack
             int dSize = BitConverter.ToInt32(serData, offset);
             offset += intLen;
 
-            int length = dSize;
-            if (length < 0 || length > serData.Length - offset)
+            if (dSize < 0 || dSize > serData.Length - offset)
                 throw new ArgumentException("Data size does not match the serialized buffer.", "serData");
-            byte[] data = new byte[length];
-            Buffer.BlockCopy(serData, offset, data, 0, length);
+            byte[] data = new byte[dSize];
+            Buffer.BlockCopy(serData, offset, data, 0, dSize);
 
             MessagePack pack = new MessagePack();
             pack.InnerType = innerType;
@@ -89,10 +88,8 @@ namespace CatMessagePack
 
             int totalSize = intLen * 2 + pack.DataSize;
 
-            int innerType = pack.InnerType;
-
             byte[] totalSizeSer = BitConverter.GetBytes(totalSize);
-            byte[] innerTypeSer = BitConverter.GetBytes(innerType);
+            byte[] innerTypeSer = BitConverter.GetBytes(pack.InnerType);
 
             //序列后的整个包的缓冲.
             byte[] buff = new byte[totalSize];
