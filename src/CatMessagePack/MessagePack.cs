@@ -43,7 +43,7 @@ namespace CatMessagePack
             //序列后的整个包的缓冲.
             byte[] buff = new byte[totalSize];
             Buffer.BlockCopy(type, 0, buff, 0, type.Length);
-            Buffer.BlockCopy(dataSize, 0, buff, intLen, type.Length);
+            Buffer.BlockCopy(dataSize, 0, buff, intLen, dataSize.Length);
             Buffer.BlockCopy(pack.Data, 0, buff, intLen*2, pack.DataSize);
 
             return buff;
